@@ -136,7 +136,7 @@ public class UIManager : CanvasLayout {
                 // PLAY AGAIN WITHOUT AD
                 Singleton.BIManager.LogEvent(BIManager.END_MENU.END_REPEAT);
 
-                Singleton.GameManager.PlayAgain(withAd: false);
+                Singleton.GameManager.PlayAgain(skipAd: false);
                 break;
             case ("ContinueButton"):
                 // PLAY AGAIN WITH AD
