@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Fabric backend that never calls Answers. Nothing is reported when it is used. A null parameters
+/// Fabric backend that prints each event to the log instead of calling Answers. A null parameters
 /// dictionary still throws.
 /// </summary>
 public class FabricPluginPrinter : FabricPluginWrapper
@@ -12,6 +12,7 @@ public class FabricPluginPrinter : FabricPluginWrapper
     }
     public override void LogEvent(string eventName)
     {
+        Debug.Log(eventName);
     }
 
     public override void LogEvent(string eventName, Dictionary<string, string> parameters)
@@ -21,5 +22,6 @@ public class FabricPluginPrinter : FabricPluginWrapper
         {
             logMsg += "Key = " + keyValuePair.Key + ", Value = " + keyValuePair.Value;
         }
+        Debug.Log(eventName + ": " + logMsg);
     }
 }

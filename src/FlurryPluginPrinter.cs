@@ -2,8 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Flurry backend that never calls the plugin. Timed calls fall through to the base no-ops. A null
-/// parameters dictionary throws.
+/// Flurry backend that prints each event to the log instead of calling the plugin. Timed calls fall
+/// through to the base no-ops. A null parameters dictionary throws.
 /// </summary>
 public class FlurryPluginPrinter : FlurryPluginWrapper
 {
@@ -16,6 +16,7 @@ public class FlurryPluginPrinter : FlurryPluginWrapper
     }
     public override void LogEvent(string eventName)
     {
+        Debug.Log(eventName);
     }
 
     public override void LogEvent(string eventName, Dictionary<string, string> parameters)
@@ -25,5 +26,6 @@ public class FlurryPluginPrinter : FlurryPluginWrapper
         {
             logMsg += "Key = " + keyValuePair.Key + ", Value = " + keyValuePair.Value;
         }
+        Debug.Log(eventName + ": " + logMsg);
     }
 }

@@ -13,7 +13,7 @@ using Xunit;
 /// </summary>
 public class RuleTests
 {
-    static DataManager NewDataManager()
+    internal static DataManager NewDataManager()
     {
         Engine.Reset();
         var dataManager = new GameObject("DataManager").AddComponent<DataManager>();
@@ -30,14 +30,14 @@ public class RuleTests
         return dataManager;
     }
 
-    static StringWriter CaptureOutput()
+    internal static StringWriter CaptureOutput()
     {
         var output = new StringWriter();
         Console.SetOut(output);
         return output;
     }
 
-    static int Count(StringWriter output, string line)
+    internal static int Count(StringWriter output, string line)
     {
         return output.ToString().Split(Environment.NewLine).Count(l => l == line);
     }

@@ -206,6 +206,7 @@ namespace UnityEngine
         {
             var component = (Component)Activator.CreateInstance(type, true);
             component.go = this;
+            Engine.FillSerializedArrays(component);
             if (component is Transform)
             {
                 components[0] = component;
