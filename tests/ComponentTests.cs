@@ -185,13 +185,13 @@ public class ComponentTests
     public void DataCanBePrintedAndDeletedAndAdsComeEveryThirdTime()
     {
         var data = RuleTests.NewDataManager();
-        var output = RuleTests.CaptureOutput();
+        Play.Capture();
         data.SetBestScore(7);
         data.SetFirstApplicationStart();
 
         data.PrintAllData();
-        Assert.Equal(1, RuleTests.Count(output, "BEST_SCORE: 7"));
-        Assert.Equal(1, RuleTests.Count(output, "SELECTED_CHARACTER: Chef"));
+        Assert.Equal(1, Play.Count("BEST_SCORE: 7"));
+        Assert.Equal(1, Play.Count("SELECTED_CHARACTER: Chef"));
 
         data.DeleteAllData();
         Assert.Equal(0, data.GetBestScore());
@@ -208,14 +208,14 @@ public class ComponentTests
     [Fact]
     public void PrinterBackendsPrintEventsInsteadOfSendingThem()
     {
-        var output = RuleTests.CaptureOutput();
+        Play.Capture();
         var parameters = new Dictionary<string, string> { { "HitAmount", "3" } };
 
         new FlurryPluginPrinter().LogEvent("PLAY_HIT", parameters);
         new FabricPluginPrinter().LogEvent("PLAY_HIT", parameters);
 
-        Assert.Equal(2, RuleTests.Count(output, "PLAY_HIT: Key = HitAmount, Value = 3"));
-        Assert.DoesNotContain("Flurry", output.ToString());
-        Assert.DoesNotContain("Answers", output.ToString());
+        Assert.Equal(2, Play.Count("PLAY_HIT: Key = HitAmount, Value = 3"));
+        Assert.DoesNotContain("Flurry", Play.Output.ToString());
+        Assert.DoesNotContain("Answers", Play.Output.ToString());
     }
 }

@@ -27,9 +27,17 @@ static class Play
             typeof(GameManager).GetField(name, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, value);
         }
         served.Clear();
+        Capture();
+        Host.Start();
+    }
+
+    /// <summary>
+    /// What gets printed from here on goes to Output.
+    /// </summary>
+    public static void Capture()
+    {
         Output = new StringWriter();
         Console.SetOut(Output);
-        Host.Start();
     }
 
     /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -28,18 +27,6 @@ public class RuleTests
             InterstitialMaximumTime = 20f,
         };
         return dataManager;
-    }
-
-    internal static StringWriter CaptureOutput()
-    {
-        var output = new StringWriter();
-        Console.SetOut(output);
-        return output;
-    }
-
-    internal static int Count(StringWriter output, string line)
-    {
-        return output.ToString().Split(Environment.NewLine).Count(l => l == line);
     }
 
     [Fact]
@@ -141,23 +128,23 @@ public class RuleTests
     [Fact]
     public void AnalyticsSendNothingBeforeInitializeThenPlainEventsToBothAndTimedOnesToFlurry()
     {
-        var output = CaptureOutput();
+        Play.Capture();
         var bi = new BIManager();
 
         bi.LogEvent(BIManager.MAIN_MENU.MENU_PLAY);
-        Assert.Equal("", output.ToString());
+        Assert.Equal("", Play.Output.ToString());
 
         bi.Initialize();
         bi.LogEvent(BIManager.MAIN_MENU.MENU_PLAY);
         bi.StartEvent(BIManager.TIME_EVENT.PLAY_DURATION);
-        Assert.Equal(1, Count(output, "Flurry: event MENU_PLAY"));
-        Assert.Equal(1, Count(output, "Answers: event MENU_PLAY"));
-        Assert.Equal(1, Count(output, "Flurry: timed event PLAY_DURATION"));
-        Assert.DoesNotContain("Answers: event PLAY_DURATION", output.ToString());
+        Assert.Equal(1, Play.Count("Flurry: event MENU_PLAY"));
+        Assert.Equal(1, Play.Count("Answers: event MENU_PLAY"));
+        Assert.Equal(1, Play.Count("Flurry: timed event PLAY_DURATION"));
+        Assert.DoesNotContain("Answers: event PLAY_DURATION", Play.Output.ToString());
 
         bi.Initialize();
         bi.LogEvent(BIManager.APPLICATION.PLAY_HIT, "HitAmount", "3");
-        Assert.Equal(1, Count(output, "Flurry: event PLAY_HIT HitAmount=3"));
-        Assert.Equal(1, Count(output, "Answers: event PLAY_HIT HitAmount=3"));
+        Assert.Equal(1, Play.Count("Flurry: event PLAY_HIT HitAmount=3"));
+        Assert.Equal(1, Play.Count("Answers: event PLAY_HIT HitAmount=3"));
     }
 }

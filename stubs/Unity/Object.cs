@@ -166,14 +166,15 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Adds the components at once; a RectTransform replaces the Transform.
+        /// Host-only: adds the components at once; a RectTransform replaces the Transform.
         /// </summary>
         public GameObject(string name, params Type[] types) : this(name)
         {
             foreach (var type in types)
             {
-                AddComponent(type);
+                Attach(type);
             }
+            Engine.Wake(this);
         }
 
         public Transform transform { get { return (Transform)components[0]; } }
@@ -192,12 +193,7 @@ namespace UnityEngine
 
         public T AddComponent<T>() where T : Component
         {
-            return (T)AddComponent(typeof(T));
-        }
-
-        public Component AddComponent(Type type)
-        {
-            var component = Attach(type);
+            var component = (T)Attach(typeof(T));
             Engine.Wake(this);
             return component;
         }
