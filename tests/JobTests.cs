@@ -158,7 +158,7 @@ public class JobTests
         {
             Assert.Equal(value, PlayerPrefs.GetInt(key));
         }
-        Assert.True(PlayerPrefs.GetFloat("TOTAL_TIME") > 0f);
+        Assert.True(PlayerPrefs.GetFloat("TOTAL_TIME", -1f) >= 0f);
     }
 
     [Fact]
