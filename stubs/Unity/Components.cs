@@ -70,10 +70,7 @@ namespace UnityEngine
             {
                 var method = pending[0].method;
                 pending.RemoveAt(0);
-                foreach (var c in gameObject.components.ToArray())
-                {
-                    if (c is MonoBehaviour m) Engine.Send(m, method);
-                }
+                Engine.Broadcast(gameObject, method);
             }
         }
     }
