@@ -1,6 +1,7 @@
 // Starts the game and plays it from typed lines: tap, press NAME, wait SECONDS, look, ads ready|skipped|failed|none, quit.
 using System;
 using System.Globalization;
+using UnityEngine;
 using UnityEngine.Advertisements;
 
 public static class Program
@@ -47,6 +48,9 @@ public static class Program
                     Console.WriteLine(Usage);
                     break;
             }
+
+            // Unity draws no frame of a new scene before its Start has run.
+            if (Engine.SceneLoaded) Engine.Frame();
         }
     }
 }

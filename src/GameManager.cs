@@ -83,6 +83,7 @@ public class GameManager : MonoBehaviour
 			Debug.Log("CONTINUE WITH SCORE");
 			level--;
 			score = continueWithScore;
+			OnScoreChanged(score, 0);
 			continueAvailable = false;
 			ChangeState(STATE.CONTINUE);
 		}
@@ -314,7 +315,6 @@ public class GameManager : MonoBehaviour
 
 		// save data
 		Singleton.DataManager.AddTotalTime(elapsedSecs);
-		Singleton.DataManager.AddGameCount();
 		Singleton.DataManager.SetBestScore(score);
 		Singleton.DataManager.AddTotalScore(score);
 		Singleton.DataManager.AddTotalHit(hitCount);
@@ -418,6 +418,11 @@ public class GameManager : MonoBehaviour
 
 	private void BadSushiExited(GameObject sushi)
 	{
+		if (state == STATE.STOP || state == STATE.END)
+		{
+			return;
+		}
+
 		if (sushi.GetComponent<BrickController>().IsLeftHit() || sushi.GetComponent<BrickController>().IsRightHit())
 		{
 			BrickController brickController = sushi.GetComponent<BrickController>();

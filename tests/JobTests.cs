@@ -154,11 +154,23 @@ public class JobTests
 
         // Every hit scores one; the two perfect chops add a bonus of one and two.
         Assert.Equal(1, Play.Count(string.Format("Flurry: event PLAY_END PointsObtained={0}, ExcelenteAmount=2, HitAmount={1}", score, score - 3)));
-        foreach (var (key, value) in new[] { ("BEST_SCORE", score), ("TOTAL_SCORE", score), ("MONEY", score), ("TOTAL_HIT", score - 3), ("TOTAL_EXCELENTE", 2), ("EXCELENTE_STREAK", 2), ("GAME_COUNT", 2) })
+        foreach (var (key, value) in new[] { ("BEST_SCORE", score), ("TOTAL_SCORE", score), ("MONEY", score), ("TOTAL_HIT", score - 3), ("TOTAL_EXCELENTE", 2), ("EXCELENTE_STREAK", 2), ("GAME_COUNT", 1) })
         {
             Assert.Equal(value, PlayerPrefs.GetInt(key));
         }
         Assert.True(PlayerPrefs.GetFloat("TOTAL_TIME", -1f) >= 0f);
+
+        // A bad sushi leaving after a table chop has ended the game changes nothing.
+        Play.Start();
+        Play.Tutorial();
+        var plate = Play.Next("bad_sushi");
+        Host.Tap();
+        score = Play.Score();
+        Play.Until(() => plate.transform.position.x * Math.Sign(plate.GetComponent<Rigidbody2D>().velocity.x) > 6f);
+        Host.Wait(10f);
+        Assert.Equal(1, Play.Count("STOP GAME"));
+        Assert.Equal(score, Play.Score());
+        Assert.Equal(score, PlayerPrefs.GetInt("MONEY"));
     }
 
     [Fact]
@@ -175,6 +187,7 @@ public class JobTests
         Singleton.GameManager.StartCountdown += counts.Add;
         Host.Wait(2.9f);
         Assert.Equal(new[] { 3, 2, 1 }, counts);
+        Assert.Equal(score, Play.Score());
         Host.Wait(0.2f);
         Assert.Equal(new[] { 3, 2, 1, 0 }, counts);
 

@@ -248,13 +248,14 @@ namespace UnityEngine.SceneManagement
             builders[sceneName] = build;
         }
 
-        internal static void LoadRequested()
+        internal static bool LoadRequested()
         {
-            if (requested == null) return;
+            if (requested == null) return false;
 
             var build = builders[requested];
             requested = null;
             Engine.Load(build);
+            return true;
         }
 
         internal static void Reset()
