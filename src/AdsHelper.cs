@@ -39,8 +39,8 @@ public static class AdsHelper
 
     public static void ShowAd(string placement, Action<ShowResult> ShowResultHandler = null, Action NoAdHandler = null)
     {
-        // Check if rewarded video is available
-        if (HasRewardedVideo)
+        // Check if an ad is available for this placement
+        if (Advertisement.IsReady(placement))
         {
             // Without a caller handler, results go to the internal logger, which only logs and
             // grants nothing.

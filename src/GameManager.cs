@@ -316,7 +316,7 @@ public class GameManager : MonoBehaviour
 		// save data
 		Singleton.DataManager.AddTotalTime(elapsedSecs);
 		Singleton.DataManager.SetBestScore(score);
-		Singleton.DataManager.AddTotalScore(score);
+		Singleton.DataManager.AddTotalScore(score - continueWithScore);
 		Singleton.DataManager.AddTotalHit(hitCount);
 		Singleton.DataManager.AddTotalExcelente(excelenteCount);
 		Singleton.DataManager.SetExcelenteStreak(excelenteStreak);
@@ -458,6 +458,11 @@ public class GameManager : MonoBehaviour
 	private void ChopFinished(ChopTriggerController.CHOP chopType, bool perfectChop)
 	{
 		Debug.Log("CHOP FINISHED");
+
+		if (state == STATE.STOP || state == STATE.END)
+		{
+			return;
+		}
 
 		switch (chopType)
 		{
@@ -648,7 +653,7 @@ public class GameManager : MonoBehaviour
 
 	private UnityEngine.GameObject[] brickPrefabs;
 	private GameObject plate;
-	private Stopwatch stopwatch;
+	private Stopwatch stopwatch = new Stopwatch();
 	private int selectedCharacterIndex;
 
 	private bool senseiPush = false;

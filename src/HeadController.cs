@@ -72,11 +72,6 @@ public class HeadController : MonoBehaviour {
     }
 
     public void AnimateBackToStand() {
-        if (CharacterFailed) {
-            return;
-        }
-
-        CharacterFailed = true;
         animator.SetTrigger("NoHit");
     }
 
@@ -123,11 +118,11 @@ public class HeadController : MonoBehaviour {
     }
 
     /// <summary>
-    /// Clicks count only while the game manager reports chop time; a click outside that window does
-    /// nothing.
+    /// Clicks count only while the game manager reports chop time and no chop is playing; any other
+    /// click does nothing.
     /// </summary>
     private void Update() {
-        if (!Singleton.GameManager.ChopTime) {
+        if (!Singleton.GameManager.ChopTime || CharacterBusy) {
             return;
         }
 

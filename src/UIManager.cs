@@ -400,12 +400,14 @@ public class UIManager : CanvasLayout {
     }
 
     /// <summary>
-    /// On a new best, the current-score label is left untouched and only the sound plays.
+    /// On a new best, the best label takes the score and the sound plays; the current-score label
+    /// is left untouched.
     /// </summary>
     void GameEnded(int bestScore, int currentScore, bool continueAvailable)
     {
         if (bestScore < currentScore)
         {
+            bestScoreLabel.text = currentScore.ToString();
             SoundHelper.PlaySFX("BEST");
             Debug.Log("PLAY SOUND BEST");
         }

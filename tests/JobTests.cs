@@ -64,11 +64,15 @@ public class JobTests
         Assert.Equal(score + 3, Play.Score());
         Assert.Equal("+2", Play.Find("MultiplierText").GetComponent<TextMesh>().text);
 
+        // A second tap while the chop still plays chops nothing.
         var plate = Play.Next("sushi");
         score = Play.Score();
-        Play.ChopAt(plate, 1f);
+        Play.ChopAt(plate, 1f, 0.15f);
+        Host.Tap();
+        Host.Wait(0.3f);
         Assert.Equal(score + 1, Play.Score());
         Assert.Null(Play.Load(plate));
+        Assert.Equal(0, Play.Count("STOP GAME"));
     }
 
     [Fact]
@@ -80,6 +84,14 @@ public class JobTests
         Play.ChopAt(plate, 0f);
         Assert.Null(Play.Load(plate));
         Assert.Equal(1, Play.Count("STOP GAME"));
+
+        // A bad plate knocked by its rim ends the game as it leaves, the character not failed.
+        Play.Start();
+        Play.Tutorial();
+        plate = Play.Next("bad_sushi");
+        Play.ChopAt(plate, Math.Sign(plate.transform.position.x) * 2.7f);
+        Play.Until(() => Play.Count("STOP GAME") == 1);
+        Assert.False(Singleton.HeadController.CharacterFailed);
 
         Play.Start();
         Play.Tutorial();
@@ -150,6 +162,7 @@ public class JobTests
         Assert.NotNull(Play.Find("ContinueButton"));
         Assert.Equal(1, Play.Count("Sound: play BEST"));
         Assert.Equal(score.ToString(), Play.Text("MoneyLabel"));
+        Assert.Equal(score.ToString(), Play.Text("BestScoreLabel"));
         Assert.Equal("NEW", Play.Text("SummaryNewCharacterBadge"));
 
         // Every hit scores one; the two perfect chops add a bonus of one and two.
@@ -171,6 +184,16 @@ public class JobTests
         Assert.Equal(1, Play.Count("STOP GAME"));
         Assert.Equal(score, Play.Score());
         Assert.Equal(score, PlayerPrefs.GetInt("MONEY"));
+
+        // A late chop as a good sushi leaves ends the game once.
+        Play.Start();
+        Play.Tutorial();
+        plate = Play.Next("sushi");
+        Play.Until(() => plate.transform.position.x * Math.Sign(plate.GetComponent<Rigidbody2D>().velocity.x) > 2.6f);
+        Host.Tap();
+        Host.Wait(3f);
+        Assert.Equal(1, Play.Count("STOP GAME"));
+        Assert.Equal(Play.Score(), PlayerPrefs.GetInt("MONEY"));
     }
 
     [Fact]
@@ -237,6 +260,7 @@ public class JobTests
             if (round == 1) PlayerPrefs.SetFloat("TOTAL_TIME", 1000f);
 
             Assert.True(Host.Press("ReplayButton"));
+            Assert.Equal(round, Play.Count("Ads: video is ready"));
             Assert.Equal(round, Play.Count("Ads: show video: Finished"));
             Host.Wait(0.1f);
             Assert.Equal("sushi", Play.Load(Play.NextPlate()));

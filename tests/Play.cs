@@ -125,13 +125,14 @@ static class Play
     }
 
     /// <summary>
-    /// Taps so that the blow, which lands seven frames later, meets the plate just past x.
+    /// Taps so that the blow, which lands seven frames later, meets the plate just past x; then
+    /// waits, by default till the chop has played.
     /// </summary>
-    public static void ChopAt(GameObject plate, float x)
+    public static void ChopAt(GameObject plate, float x, float wait = 0.3f)
     {
         var body = plate.GetComponent<Rigidbody2D>();
         Until(() => (plate.transform.position.x + body.velocity.x * 7f / 60f - x) * Math.Sign(body.velocity.x) >= 0f);
         Host.Tap();
-        Host.Wait(0.3f);
+        Host.Wait(wait);
     }
 }
