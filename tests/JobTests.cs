@@ -185,13 +185,11 @@ public class JobTests
         Assert.Equal(score, Play.Score());
         Assert.Equal(score, PlayerPrefs.GetInt("MONEY"));
 
-        // A late chop as a good sushi leaves ends the game once.
+        // A chop landing just after a good sushi has left ends the game once.
         Play.Start();
         Play.Tutorial();
         plate = Play.Next("sushi");
-        Play.Until(() => plate.transform.position.x * Math.Sign(plate.GetComponent<Rigidbody2D>().velocity.x) > 2.6f);
-        Host.Tap();
-        Host.Wait(3f);
+        Play.ChopAt(plate, Math.Sign(plate.GetComponent<Rigidbody2D>().velocity.x) * 3f, 3f);
         Assert.Equal(1, Play.Count("STOP GAME"));
         Assert.Equal(Play.Score(), PlayerPrefs.GetInt("MONEY"));
     }
