@@ -89,8 +89,8 @@ public class BrickController : MonoBehaviour {
         PrepareChoppedChunk(Vector2.zero, 0);
         PrepareChoppedChunk(Vector2.zero, 1);
 
-        AddFOrceToChoppedBrick(0);
-        AddFOrceToChoppedBrick(1);
+        AddForceToChoppedBrick(0);
+        AddForceToChoppedBrick(1);
     }
 
 
@@ -108,15 +108,15 @@ public class BrickController : MonoBehaviour {
         Vector2 brickPosition = brickMasks[brickMaskIndex].transform.position;
         brickPosition.y = contactPoint.y;
 
-        float yDiff = Vector2.Distance(brickPosition, contactPoint);
+        float xDistance = Vector2.Distance(brickPosition, contactPoint);
 
-        if(float.IsNaN(yDiff))
+        if(float.IsNaN(xDistance))
         {
             return;
         }
 
         var localScale = brickMasks[brickMaskIndex].transform.localScale;
-        localScale.x = yDiff;
+        localScale.x = xDistance;
         brickMasks[brickMaskIndex].transform.localScale = localScale;
     }
 
@@ -124,7 +124,7 @@ public class BrickController : MonoBehaviour {
     /// Half 0 is pushed left and half 1 right. A mirrored plate, with negative x scale, flips both
     /// directions. The downward force is applied off-centre by brickSize so the half spins.
     /// </summary>
-    private void AddFOrceToChoppedBrick(int brickMaskIndex)
+    private void AddForceToChoppedBrick(int brickMaskIndex)
     {
         var rb = brickMasks[brickMaskIndex].transform.parent.GetComponent<Rigidbody2D>();
 

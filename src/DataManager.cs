@@ -150,11 +150,11 @@ public class DataManager : MonoBehaviour
     {
         // Find returns null when no entry is flagged as default, and the next line would then
         // fail. GameData must contain a default character.
-        CharacterData ctmp = GameData.CharacterData.Find(x => x.IsDefaultCharacter == true);
-        PlayerPrefs.SetString("SELECTED_CHARACTER", ctmp.name);
+        CharacterData defaultCharacter = GameData.CharacterData.Find(x => x.IsDefaultCharacter == true);
+        PlayerPrefs.SetString("SELECTED_CHARACTER", defaultCharacter.name);
         // Writing 0 marks the default character as unlocked. Any count it already had is reset.
-        SetCharacterChosenCount(ctmp.name, 0);
-        return ctmp;
+        SetCharacterChosenCount(defaultCharacter.name, 0);
+        return defaultCharacter;
     }
 
     /// <summary>
@@ -452,11 +452,10 @@ public class DataManager : MonoBehaviour
         return GameData.CharacterData[characterIndex].name;
     }
 
-    public bool HasEnoughMoneyToBuy(int characterIndex)
+    public bool HasNotEnoughMoneyToBuy(int characterIndex)
     {
-        // This returns true when the price is greater than the wallet. IsAnyCharacterUnlockable
-        // negates it, so its callers rely on this exact comparison: with price 50 and 80 coins
-        // this returns false.
+        // True when the price is greater than the wallet: with price 50 and 80 coins this returns
+        // false.
         return (  GetCharacterPrice(characterIndex) > GetMoney()  );
     }
 
@@ -466,7 +465,7 @@ public class DataManager : MonoBehaviour
         {
             // A character counts as unlockable when the wallet covers its price and its chosen
             // count is still -1, which means it was never unlocked.
-            if  (    !HasEnoughMoneyToBuy(i)  &&  ( GetCharacterChosenCount(GameData.CharacterData[i].name) == -1 )  )
+            if  (    !HasNotEnoughMoneyToBuy(i)  &&  ( GetCharacterChosenCount(GameData.CharacterData[i].name) == -1 )  )
             {
                 Debug.Log(GameData.CharacterData[i].name);
                 return true;

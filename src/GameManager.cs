@@ -723,9 +723,9 @@ public class GameManager : MonoBehaviour
 		{
 			GameObject character = InstantiateCharacter(characterDataList[i].characterPrefab, offsetPosition * i);
 
-			int isCharacterOwned = Singleton.DataManager.GetCharacterChosenCountByIndex(i);
+			int characterChosenCount = Singleton.DataManager.GetCharacterChosenCountByIndex(i);
 
-			if (isCharacterOwned > -1)
+			if (characterChosenCount > -1)
 			{
 				character.GetComponentInChildren<HeadController>().Unbox(false);
 			}

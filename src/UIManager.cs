@@ -338,7 +338,7 @@ public class UIManager : CanvasLayout {
         characterCost.text = Singleton.DataManager.GetCharacterPrice(focusedCharacterIndex).ToString();
 
         // NOT POSSIBLE TO UNLOCK YET
-        if (Singleton.DataManager.HasEnoughMoneyToBuy(focusedCharacterIndex))
+        if (Singleton.DataManager.HasNotEnoughMoneyToBuy(focusedCharacterIndex))
         {
             selectCharacterButton.interactable = false;
             selectCharacterButtonText.color = Color.red;
