@@ -89,8 +89,8 @@ public class BIManager
     private void StartSession()
     {
         _flurryBAImplementation.StartSession("YOUR_FLURRY_API_KEY");
-        biWrappers.Add(_flurryBAImplementation as BIWrapper);
-        biWrappers.Add(_fabricBAImplementation as BIWrapper);
+        biWrappers.Add(_flurryBAImplementation);
+        biWrappers.Add(_fabricBAImplementation);
     }
 
     /// <summary>
@@ -191,7 +191,7 @@ public class BIManager
     /// </summary>
     public void StartEvent(string eventToStart, string parameterName, string parameterValue, string parameterName2, string parameterValue2, string parameterName3, string parameterValue3)
     {
-        Debug.Log("-> Start timed event: " + eventToStart.ToString());
+        Debug.Log("-> Start timed event: " + eventToStart);
         Dictionary<string, string> parametersDict = new Dictionary<string, string>()
             {
                 { parameterName, parameterValue },

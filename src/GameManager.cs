@@ -309,7 +309,7 @@ public class GameManager : MonoBehaviour
 
 		// stop stopwatch first
 		stopwatch.Stop();
-		float elapsedSecs = (float)stopwatch.ElapsedMilliseconds / 1000.0f;
+		float elapsedSecs = stopwatch.ElapsedMilliseconds / 1000.0f;
 
 		int bestScore = Singleton.DataManager.GetBestScore();
 
@@ -651,7 +651,7 @@ public class GameManager : MonoBehaviour
 		Singleton.UIManager.ShowInfoPopup("Sorry! No ads available. Check your internet connection.");
 	}
 
-	private UnityEngine.GameObject[] brickPrefabs;
+	private GameObject[] brickPrefabs;
 	private GameObject plate;
 	private Stopwatch stopwatch = new Stopwatch();
 	private int selectedCharacterIndex;

@@ -85,7 +85,7 @@ public class SnapScrollViewBehaviour : MonoBehaviour
 
     void Update ()
     {
-        float minDistance = 9.999999e+06f;
+        float minDistance = 9999999f;
         int nearestItemIndex = -1;
         for (int i = 0; i < items.Length; i++)
         {
